@@ -16,7 +16,7 @@ namespace System
         /// <param name="fileName">文件名</param>
         /// <param name="stream">文件流</param>
         /// <returns></returns>
-        private static bool savefile(string folderPath, string fileName, Stream stream, ref string error)
+        internal static bool savefile(string folderPath, string fileName, Stream stream, ref string error)
         {
             // Reads the whole stream into memory; this requires a seekable stream whose Length is
             // known.
