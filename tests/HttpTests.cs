@@ -9,7 +9,6 @@ using System.Threading;
 using up_tool;
 using Xunit;
 
-// Http keeps its downloads in a plain Dictionary, so every HTTP test stays in this one class.
 public class HttpTests : IDisposable
 {
     static readonly byte[] Data = Enumerable.Range(0, 5000).Select(i => (byte)(i * 7)).ToArray();
@@ -106,6 +105,10 @@ public class HttpTests : IDisposable
     {
         Http.HttpLoads load = null;
         Assert.False(Http.gerPrgs(Guid.NewGuid().ToString(), ref load));
+        var downloads = new Thread(() => { for (int i = 0; i < 20; i++) Download(false, false, "missing"); });
+        downloads.Start();
+        while (downloads.IsAlive)
+            Assert.False(Http.gerPrgs("", ref load));
     }
 
     [Fact]

@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using System.Web.Security;
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 namespace up_tool
@@ -29,7 +30,7 @@ namespace up_tool
         /// Entries are added on every download and never removed here, so the dictionary grows for
         /// the life of the process.
         /// </summary>
-        private static Dictionary<string, HttpLoads> HttpLoad_list = new Dictionary<string, HttpLoads>();
+        private static ConcurrentDictionary<string, HttpLoads> HttpLoad_list = new ConcurrentDictionary<string, HttpLoads>();
         //获得下载进度
         public static bool gerPrgs(string guid, ref HttpLoads HttpLoad)
         {
@@ -79,7 +80,7 @@ namespace up_tool
             HttpLoad.NetHttp = NetHttp;
             // The entry is registered before the download starts, so the ID can be polled during
             // the transfer.
-            HttpLoad_list.Add(guid, HttpLoad);
+            HttpLoad_list.TryAdd(guid, HttpLoad);
             // The timeout passed is 86400, one day if the unit is seconds.
             result = NetHttp.download(url, post, listRequestHeader, postDataStr, Cookies, DownloadPath, filename, 86400);
             return result;
@@ -92,7 +93,7 @@ namespace up_tool
             HttpLoads HttpLoad = new HttpLoads();
             CurlHttp Curl = new CurlHttp();
             HttpLoad.CurlHttp = Curl;
-            HttpLoad_list.Add(guid, HttpLoad);
+            HttpLoad_list.TryAdd(guid, HttpLoad);
             result = Curl.download(url, post, listRequestHeader, postDataStr, Cookies, DownloadPath, filename, 86400);
             return result;
         }
