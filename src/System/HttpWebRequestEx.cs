@@ -53,9 +53,11 @@ namespace System
             try
             {
                 // FileMode.Create overwrites an existing file of the same name.
-                var localFileStream = new FileStream(folderPath + "//" + fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-                localFileStream.Write(buffer, 0, buffer.Length);
-                localFileStream.Close();
+                using (var localFileStream = new FileStream(folderPath + "//" + fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                {
+                    localFileStream.Write(buffer, 0, buffer.Length);
+                    localFileStream.Close();
+                }
                 return true;
             }
             catch (Exception ex)
