@@ -23,7 +23,6 @@ namespace up_tool
         [DllImport("libcurl")] private static extern int curl_easy_setopt(IntPtr curl, int option, Delegate value);
         [DllImport("libcurl")] private static extern int curl_easy_perform(IntPtr curl);
         [DllImport("libcurl")] private static extern void curl_easy_cleanup(IntPtr curl);
-        [DllImport("libcurl")] private static extern IntPtr curl_easy_strerror(int code);
         [DllImport("libcurl")] private static extern IntPtr curl_slist_append(IntPtr list, string value);
         [DllImport("libcurl")] private static extern void curl_slist_free_all(IntPtr list);
 
@@ -83,8 +82,6 @@ namespace up_tool
                 if (code != 0)
                 {
                     loaderror = Marshal.PtrToStringAnsi(errorbuffer);
-                    if (loaderror == "")
-                        loaderror = Marshal.PtrToStringAnsi(curl_easy_strerror(code));
                     return false;
                 }
                 downloadprgs = 100;
