@@ -71,7 +71,6 @@ namespace up_tool
 
         public static bool download_net(string url, bool post, Dictionary<string, string> listRequestHeader, string postDataStr, CookieCollection Cookies, string DownloadPath, ref string guid, string filename = "")
         {
-            bool result = false;
             // A fresh GUID is always made and written back through guid; any value passed in is
             // ignored.
             guid = Guid.NewGuid().ToString();
@@ -82,28 +81,23 @@ namespace up_tool
             // the transfer.
             HttpLoad_list.TryAdd(guid, HttpLoad);
             // The timeout passed is 86400, one day if the unit is seconds.
-            result = NetHttp.download(url, post, listRequestHeader, postDataStr, Cookies, DownloadPath, filename, 86400);
-            return result;
+            return NetHttp.download(url, post, listRequestHeader, postDataStr, Cookies, DownloadPath, filename, 86400);
         }
 
         public static bool download_cul(string url, bool post, Dictionary<string, string> listRequestHeader, string postDataStr, CookieCollection Cookies, string DownloadPath, ref string guid, string filename = "")
         {
-            bool result = false;
             guid = Guid.NewGuid().ToString();
             HttpLoads HttpLoad = new HttpLoads();
             CurlHttp Curl = new CurlHttp();
             HttpLoad.CurlHttp = Curl;
             HttpLoad_list.TryAdd(guid, HttpLoad);
-            result = Curl.download(url, post, listRequestHeader, postDataStr, Cookies, DownloadPath, filename, 86400);
-            return result;
+            return Curl.download(url, post, listRequestHeader, postDataStr, Cookies, DownloadPath, filename, 86400);
         }
         //上传文件
         public static bool upload(string url, bool post, Dictionary<string, string> listRequestHeader, ref HttpWebResponseEx responseEX, ref string error, Dictionary<string, string> forms, List<Dictionary<string, string>> files, string Encod = "UTF-8", int nTimeout = 300)
         {
-            bool result = false;
             // Delegates directly to NetHttp.forms; no progress entry is created for uploads.
-            result = NetHttp.forms(url, post, listRequestHeader, ref responseEX, ref error, forms, files, Encod, nTimeout);
-            return result;
+            return NetHttp.forms(url, post, listRequestHeader, ref responseEX, ref error, forms, files, Encod, nTimeout);
         }
     }
 }
