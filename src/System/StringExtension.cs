@@ -101,14 +101,12 @@ namespace System
                 // The epoch is converted to local time first, so the result is local time, not
                 // UTC.
                 DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-                DateTime outTime = startTime.AddSeconds(timeStamp);
-                return outTime;
+                return startTime.AddSeconds(timeStamp);
             }
             else
             {
                 DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-                DateTime outTime = startTime.AddMilliseconds(timeStamp);
-                return outTime;
+                return startTime.AddMilliseconds(timeStamp);
             }
         }
 

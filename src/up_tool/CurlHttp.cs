@@ -63,7 +63,7 @@ namespace up_tool
             {
                 curl_easy_setopt(curl, CURLOPT_URL, url);
                 curl_easy_setopt(curl, CURLOPT_ERRORBUFFER, errorbuffer);
-                curl_easy_setopt(curl, CURLOPT_TIMEOUT, (long)timeout);
+                curl_easy_setopt(curl, CURLOPT_TIMEOUT, timeout);
                 curl_easy_setopt(curl, CURLOPT_FOLLOWLOCATION, 1L);
                 curl_easy_setopt(curl, CURLOPT_FAILONERROR, 1L);
                 if (post)
